@@ -43,6 +43,7 @@ public class GameTests {
         Run(20, KeyCode.RightArrow);
         Assert.Equal(player.maxMoveSpeed, Speed(), 4);
         Run(1, KeyCode.A);
+        Assert.True(player.lookingLeft);
         Assert.True(player.hitTrigger.transform.position.x < player.transform.position.x);
         Assert.Equal(player.maxMoveSpeed - player.breakForce, Speed(), 4);
         Run(20, KeyCode.LeftArrow);
@@ -85,9 +86,8 @@ public class GameTests {
         Until(() => player.inmune, 90);
         Assert.True(player.transform.position.x < 0 && player.transform.position.y > 0);
         Assert.False(player.canControl);
-        float x = player.transform.position.x;
-        Run(1, KeyCode.D, KeyCode.Space);
-        Assert.True(player.transform.position.x < x && !player.lookingLeft);
+        Run(1, KeyCode.A);
+        Assert.False(player.lookingLeft);
 
         // A blow while immune: the boss's open box put on him.
         BossControll boss = GameObject.Find("Boss").GetComponent<BossControll>();

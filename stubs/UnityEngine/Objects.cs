@@ -130,8 +130,7 @@ namespace UnityEngine {
         public void SetTrigger(string name) => SetBool(name, true);
         public void ResetTrigger(string name) => SetBool(name, false);
         public void SetBool(string name, bool value) => parameters[name] = value ? 1 : 0;
-        public bool GetBool(string name) => GetFloat(name) != 0;
+        public bool GetBool(string name) => parameters.GetValueOrDefault(name) != 0;
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.GetValueOrDefault(name);
     }
 }
