@@ -45,7 +45,7 @@ public class EnemyManager : MonoBehaviour {
     bool idleEnter;
 
     bool distanceDefine;
-    float targetRange;
+    float targetXPosition;
 
     bool attackEnter;
     float auxAttackTime;
@@ -83,22 +83,22 @@ public class EnemyManager : MonoBehaviour {
         if (!distanceDefine) {
             // Picks a random target within walkingRange of the spawn x, for example spawn 10 and
             // range 3 gives 7 to 13.
-            targetRange = Random.Range(startingXPosition - walkingRange, startingXPosition + walkingRange);
+            targetXPosition = Random.Range(startingXPosition - walkingRange, startingXPosition + walkingRange);
             distanceDefine = true;
         }
 
-        if(targetRange >= transform.position.x) {
+        if(targetXPosition >= transform.position.x) {
             controller.Move(new Vector3(idleSpeed, 0, 0));
             transform.rotation = Quaternion.Euler(transform.rotation.x, 0, transform.rotation.z);
         }
-        else if(targetRange <= transform.position.x) {
+        else if(targetXPosition <= transform.position.x) {
             controller.Move(new Vector3(-idleSpeed, 0, 0));
             transform.rotation = Quaternion.Euler(transform.rotation.x, 180, transform.rotation.z);
         }
         // Snaps onto the target within 0.05 so a move step larger than the gap cannot overshoot
         // forever.
-        if (Mathf.Abs(transform.position.x - targetRange) <= 0.05f) {
-            transform.position = new Vector3(targetRange, transform.position.y, transform.position.z);
+        if (Mathf.Abs(transform.position.x - targetXPosition) <= 0.05f) {
+            transform.position = new Vector3(targetXPosition, transform.position.y, transform.position.z);
             state = EnemyStates.idle;
             distanceDefine = false;
         }
